@@ -379,6 +379,7 @@ public class Player : MonoBehaviour
 			// Drop based on a percentage of coins
 			int numCoinsToDrop = (coins * coinLossPercentage) / 100;
 			coins -= numCoinsToDrop;
+			GUIManager.Singleton ().UpdateScores ();
 			for (int i = 0; i < numCoinsToDrop; ++i) {
 				Vector3 posDiff = Random.insideUnitCircle * 5;
 				Vector3 newPos = transform.position + posDiff;
