@@ -52,7 +52,11 @@ public static class Host
 			Console.WriteLine ("nothing to click: " + target);
 			return;
 		}
-		method.Invoke (obj, method.GetParameters ().Select (parameter => Convert.ChangeType (argument, parameter.ParameterType)).ToArray ());
+		try {
+			method.Invoke (obj, method.GetParameters ().Select (parameter => Convert.ChangeType (argument, parameter.ParameterType)).ToArray ());
+		} catch (TargetInvocationException e) {
+			Debug.LogError (e.InnerException.GetType ().Name + ": " + e.InnerException.Message);
+		}
 		Engine.Frame (new Dictionary<string, float> ());
 	}
 

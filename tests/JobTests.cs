@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using UnityEngine;
@@ -92,7 +93,11 @@ public class JobTests
 		GUIManager gui = GUIManager.Singleton ();
 		Assert.Equal ("90.00", gui.timeText.text);
 		string sounds = "";
-		string[] shown = new[] { "1", "50", "50", "50" }.Select (frames => (sounds += Run (frames)) != null ? gui.countdownText.text : null).ToArray ();
+		var shown = new List<string> ();
+		foreach (string frames in new[] { "1", "50", "50", "50" }) {
+			sounds += Run (frames);
+			shown.Add (gui.countdownText.text);
+		}
 		Assert.Equal (new[] { "3", "2", "1", "Go!" }, shown);
 		Assert.Matches ("Countdown3(.|\n)*Countdown2(.|\n)*Countdown1(.|\n)*Airhorn(.|\n)*GameMusic", sounds);
 		Assert.All (Object.FindObjectsOfType<Player> (), player => Assert.Equal (global::Player.eState.Human, player.GetPlayerState ()));

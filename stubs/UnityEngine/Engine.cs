@@ -35,8 +35,8 @@ namespace UnityEngine
 
 		public static void Prefab (params GameObject[] prefabs)
 		{
-			foreach (GameObject prefab in prefabs) {
-				scene.RemoveAll (go => prefab.GetComponentsInChildren<Transform> ().Contains (go.transform));
+			foreach (Transform t in prefabs.SelectMany (prefab => prefab.GetComponentsInChildren<Transform> ())) {
+				scene.Remove (t.gameObject);
 			}
 		}
 
