@@ -151,7 +151,8 @@ namespace UnityEngine
 				body.velocity += Physics.gravity * Time.deltaTime;
 				body.transform.position += body.velocity * Time.deltaTime;
 				Collider collider = body.GetComponent<Collider> ();
-				float bottom = collider ? collider.bounds.center.y - collider.bounds.extents.y : body.transform.position.y;
+				Bounds box = collider ? collider.bounds : new Bounds { center = body.transform.position };
+				float bottom = box.center.y - box.extents.y;
 				if (bottom < 0) {
 					body.transform.position += new Vector3 (0, -bottom, 0);
 					body.velocity.y = Math.Max (body.velocity.y, 0);
