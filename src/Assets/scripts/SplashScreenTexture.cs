@@ -21,7 +21,7 @@ public class SplashScreenTexture : MonoBehaviour {
 		{
 			UpdateAlpha(0.02f);
 		}
-		if(texture.color.a >= 1)
+		if(goingUp && texture.color.a >= 1)
 		{
 			goingUp = false;
 			alpha = 1;
@@ -46,7 +46,7 @@ public class SplashScreenTexture : MonoBehaviour {
 	public IEnumerator FadeOut()
 	{
 		yield return new WaitForSeconds(2);
-		if(alpha >= 0)
+		while(alpha > 0)
 		{
 			UpdateAlpha(-0.02f);
 			if(alpha <= 0)
@@ -55,6 +55,7 @@ public class SplashScreenTexture : MonoBehaviour {
 				Application.LoadLevel(Application.loadedLevel+1);
 
 			}
+			yield return null;
 		}
 	}
 }
