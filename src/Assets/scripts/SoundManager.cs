@@ -13,7 +13,7 @@ public class SoundManager : MonoBehaviour {
 
 		SoundManager[] objects = FindObjectsOfType<SoundManager>();
 			SetupCamera();
-		foreach (SoundManager obj in (objects as SoundManager[]))
+		foreach (SoundManager obj in objects)
 		{
 			if (obj != this)
 				Destroy (obj.gameObject);
@@ -42,7 +42,7 @@ public class SoundManager : MonoBehaviour {
 
 		for (int counter = 0; counter < allSounds.Length; counter++)
 		{
-			audioSources[(allSounds[counter].gameObject).name] = allSounds[counter];
+			audioSources[allSounds[counter].gameObject.name] = allSounds[counter];
 			DontDestroyOnLoad(allSounds[counter]);				
 		}
 	}
