@@ -66,7 +66,7 @@ public class GUIManager : MonoBehaviour
 	public void UpdateTimerText ()
 	{
 		float seconds = GameManager.Singleton ().GetTimeLeftSeconds ();
-		timeText.text = string.Empty + seconds.ToString ("F2");
+		timeText.text = seconds.ToString ("F2");
 		if (seconds <= 0) {
 			seconds = 0;
 			timeText.text = "Game over!";

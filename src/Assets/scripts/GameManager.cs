@@ -164,8 +164,8 @@ public class GameManager : MonoBehaviour
         }
 
 		countdownTimer -= Time.deltaTime;
-        int perInt = (int) Mathf.Ceil(countdownTimer); 
-		GUIManager.Singleton ().SetCountdownText (string.Empty + perInt);
+        int secondsLeft = (int) Mathf.Ceil(countdownTimer); 
+		GUIManager.Singleton ().SetCountdownText (secondsLeft.ToString ());
 		if (countdownTimer <= 0) {
 			countdownTimer = 0;
 			GUIManager.Singleton ().SetCountdownText ("Go!");
