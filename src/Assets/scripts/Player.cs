@@ -19,7 +19,7 @@ public class Player : MonoBehaviour
 	private int flicker;
 	private float attackDelay;
 	private float defaultAttackDelay;
-	private float health = 100f;
+	private float health = MAX_HEALTH;
 	private float deadTime = 3f;
 	private float moveSpeed = 7f;
 	private bool canTakeDamage = true;
