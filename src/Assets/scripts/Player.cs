@@ -231,7 +231,7 @@ public class Player : MonoBehaviour
 		// See if the player is ready to attack
 		if (attackDelay >= defaultAttackDelay) {
 			if (Input.GetButtonDown ("Attack" + playerNumber)) {
-                CanAttack();
+                Attack();
 			} else {
 				playerWeaponCollider.enabled = false;
 				batWeaponCollider.enabled = false;
@@ -259,7 +259,7 @@ public class Player : MonoBehaviour
 		return (canJump && isHuman);
     }
 
-	private void CanAttack ()
+	private void Attack ()
 	{
 		animator.SetBool ("attack", true);
         attackDelay = 0f;
